@@ -71,8 +71,8 @@ namespace Subassembly
                 _GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
                 _subassemblyProxy = Activator.CreateInstance(type);
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            { throw new ApplicationException("Failed to load the proxy from " + dllFile, ex); }
         }
 
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
@@ -88,7 +88,7 @@ namespace Subassembly
 				var cr = codeProvider.CompileAssemblyFromSource(cp, sourceCodes);
 				if (cr.Errors.HasErrors)
 				{
-					throw new ApplicationException("Failed to compile assembly from source!"+cr.Errors.ToString());
+					throw new ApplicationException("Failed to compile assembly from source!"+Environment.NewLine+string.Join(Environment.NewLine, cr.Errors.Cast<CompilerError>()));
 				}
 			}
         }
