@@ -48,10 +48,7 @@ namespace Subassembly
                 source = source.Replace("%XamlFileName_Proxy%", "302ece706ebc43ed85d04ddf764421a0");
                 source = source.Replace("%Version_Proxy%", "10.5.604.0");
          
-                string winformsdll = "System.Windows.Forms.dll";
-                string microsoftcsdll = "Microsoft.CSharp.dll";
-                string systemdll = "System.dll";
-                string[] referencedAssemblies = new string[] {winformsdll, microsoftcsdll, systemdll};
+                string[] referencedAssemblies = new string[] {"System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll"};
                 if (File.Exists(dllFile)) File.Delete(dllFile); 
                 CompileCodes(source, referencedAssemblies, dllFile);
             }
